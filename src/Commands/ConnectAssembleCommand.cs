@@ -1,0 +1,26 @@
+using ClassEditor.ViewModels;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ClassEditor.Commands
+{
+    class ConnectAssembleCommand : BaseCommand
+    {
+        /// <summary>
+        /// Always enabled; sign-in details are read by LoginToAssemble from the view model.
+        /// </summary>
+        private OpenAssembleVM _openAssembleWM;
+        public ConnectAssembleCommand(OpenAssembleVM vm)
+        {
+            _openAssembleWM = vm;
+        }
+        public override bool CanExecute(object parameter)
+        {
+            return true;
+        }
+        public override void Execute(object parameter)
+        {
+            _openAssembleWM.LoginToAssemble();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Assemble.Desktop.WpfControl;
+using ClassEditor.ViewModels;
+using System.Linq;
+using System.Windows;
+
+namespace ClassEditor.Commands
+{
+    class PinPropertiesCommand : BaseCommand
+    {
+        MainWindowVM _mainWindowViewModel;
+        public PinPropertiesCommand(MainWindowVM mwvm)
+        {
+            _mainWindowViewModel = mwvm;
+        }
+        public override bool CanExecute(object parameter)
+        {
+            return _mainWindowViewModel.InstancePropertiesSelectedItems.Any(o => o.GetType() == typeof(PropertyRow));
+        }
+
+        public override void Execute(object parameter)
+        {
+        }
+    }
+}
