@@ -7,7 +7,7 @@ namespace ClassEditor.Commands
     class ConnectAssembleCommand : BaseCommand
     {
         /// <summary>
-        /// Always enabled; sign-in details are read by LoginToAssemble from the view model.
+        /// Sign-in details are read by LoginToAssemble from the view model.
         /// </summary>
         private OpenAssembleVM _openAssembleWM;
         public ConnectAssembleCommand(OpenAssembleVM vm)
@@ -16,7 +16,7 @@ namespace ClassEditor.Commands
         }
         public override bool CanExecute(object parameter)
         {
-            return true;
+            return _openAssembleWM.CanConnect();
         }
         public override void Execute(object parameter)
         {

@@ -17,8 +17,13 @@ namespace ClassEditor.Commands
             return _mainWindowViewModel.InstancePropertiesSelectedItems.Any(o => o.GetType() == typeof(PropertyRow));
         }
 
+        /// <summary>
+        /// Switches pin mode on and off; while it is on, the property list is kept when the
+        /// selection changes.
+        /// </summary>
         public override void Execute(object parameter)
         {
+            _mainWindowViewModel.InPinPropertyMode = !_mainWindowViewModel.InPinPropertyMode;
         }
     }
 }

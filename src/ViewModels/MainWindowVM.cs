@@ -637,7 +637,7 @@ namespace ClassEditor.ViewModels
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ProjectProperties)));
                 // Published so calculated property controls already on screen get the new project
                 // properties.
-                EventAggreator.GetEvent<PubSubEvent<List<Property>>>().Publish(ProjectProperties);
+                EventAggreator.GetEvent<PubSubEvent<ProjectPropertiesChangeEvent>>().Publish(new ProjectPropertiesChangeEvent(ProjectProperties));
             }
         }
         internal async Task SelectByProperties()

@@ -74,6 +74,7 @@ namespace ClassEditor.ViewModels
                     // Field write skips validation and the clearing of projects and views done by
                     // the EmailAddress setter.
                     _emailAddress = LoginParamsList[0].UserName;
+                    PropertyChanged(this, new PropertyChangedEventArgs(nameof(EmailAddress)));
 
                     mw.ComboBoxAdvURL.SelectedIndex = 0;
                     mw.ComboBoxAdvURL.Focus();
@@ -103,6 +104,7 @@ namespace ClassEditor.ViewModels
                     mw.ComboBoxAdvURL.GetBindingExpression(Syncfusion.Windows.Tools.Controls.ComboBoxAdv.TextProperty).UpdateSource();
 
                     _emailAddress = ProjectSetting.LoginParams?.UserName;
+                    PropertyChanged(this, new PropertyChangedEventArgs(nameof(EmailAddress)));
 
                     this.Assemble.SetLoginParams(ProjectSetting.LoginParams);
                     // Task.Run keeps the login off the UI synchronization context, so blocking

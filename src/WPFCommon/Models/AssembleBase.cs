@@ -6,9 +6,9 @@ using Assemble.Public.Data.Details;
 using Assemble.Public.Data.Grid;
 using Assemble.Public.Data.Projects;
 using Assemble.Public.Data.Users;
-using DesktopCommon;
-using DesktopCommon.Models;
-using LoginCommon.Models;
+using Assemble.Desktop.Common;
+using Assemble.Desktop.Common.Models;
+using Assemble.Desktop.Login.Models;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -17,9 +17,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using WpfControlLibrary;
+using Assemble.Desktop.WpfControl;
+using Assemble.Desktop.WpfControl.Models;
 
-namespace WPFCommon.Models
+namespace Assemble.Desktop.WpfControl.Models
 {
     public abstract class AssembleBase : IDisposable
     {
