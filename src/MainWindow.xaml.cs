@@ -168,6 +168,15 @@ namespace ClassEditor
         }
 
         /// <summary>
+        /// Hands the property rows the user selected in the property list to the view model.
+        /// </summary>
+        private void treeGridInstanceProperties_SelectionChanged(object sender, Syncfusion.UI.Xaml.Grid.GridSelectionChangedEventArgs e)
+        {
+            var vm = (DataContext as MainWindowVM);
+            vm.InstancePropertiesSelectedItems = treeGridInstanceProperties.SelectedItems.OfType<Assemble.Desktop.WpfControl.PropertyRow>().ToList();
+        }
+
+        /// <summary>
         /// Closing is cancelled while a calculation runs; the user must wait or cancel it first.
         /// </summary>
         void MainWindow1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
