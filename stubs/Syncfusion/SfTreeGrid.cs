@@ -268,36 +268,30 @@ namespace Syncfusion.UI.Xaml.TreeGrid
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
-                    _syncingSelection = true;
-                    try
-                    {
-                        foreach (var item in e.NewItems)
-                        {
-                            SelectRow(item, true);
-                        }
-                    }
-                    finally
-                    {
-                        _syncingSelection = false;
-                    }
+                    SelectRows(e.NewItems, true);
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                    _syncingSelection = true;
-                    try
-                    {
-                        foreach (var item in e.OldItems)
-                        {
-                            SelectRow(item, false);
-                        }
-                    }
-                    finally
-                    {
-                        _syncingSelection = false;
-                    }
+                    SelectRows(e.OldItems, false);
                     break;
                 default:
                     ShowSelection();
                     break;
+            }
+        }
+
+        private void SelectRows(IList items, bool select)
+        {
+            _syncingSelection = true;
+            try
+            {
+                foreach (var item in items)
+                {
+                    SelectRow(item, select);
+                }
+            }
+            finally
+            {
+                _syncingSelection = false;
             }
         }
 
