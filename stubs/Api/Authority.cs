@@ -1,4 +1,5 @@
 // Stand-in for the project server's client library (sign-in); written from ClassEditor's callers.
+
 namespace Assemble.Api.Auth
 {
     /// <summary>

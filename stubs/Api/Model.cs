@@ -1,4 +1,5 @@
 // Stand-in for the project server's client library (data contract); written from ClassEditor's callers.
+
 namespace Assemble.Public.Data.Projects
 {
     /// <summary>

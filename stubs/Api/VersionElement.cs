@@ -1,4 +1,5 @@
 // Stand-in for the project server's client library (data service helper); written from ClassEditor's callers.
+
 namespace Assemble.Api.Services
 {
     /// <summary>
