@@ -30,7 +30,7 @@ namespace Assemble.Api.Services
         /// The rows of the elements of the requested versions that the rule set lets through, in
         /// depth-first order: one group row per distinct value of each grouping property (levels
         /// 0..n-1), one item row per distinct AssembleName (level n), then the instance rows
-        /// (level n+1); only levels below ExpandLevel. Group and item row ids are paths such as
+        /// (level n+1); only levels 0..ExpandLevel. Group and item row ids are paths such as
         /// "g:Level 1/i:Wall"; an instance row's id is the element's id. Rows is null when no
         /// element matches.
         /// </summary>
@@ -122,9 +122,9 @@ namespace Assemble.Api.Services
                         {
                             return Result("Property " + update.Key + " is unknown; nothing was changed.");
                         }
-                        if (property.Source != DetailsProperty.DetailsPropertySources.User)
+                        if (property.Source != DetailsProperty.DetailsPropertySources.User && property.Id != "UnitCost")
                         {
-                            return Result("Property " + update.Key + " is not a user property and cannot be changed; nothing was changed.");
+                            return Result("Property " + update.Key + " is neither a user property nor UnitCost and cannot be changed; nothing was changed.");
                         }
                         if (IsNumeric(property) && !double.TryParse(update.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
                         {
@@ -225,12 +225,12 @@ namespace Assemble.Api.Services
         }
 
         /// <summary>
-        /// Adds the rows of one tree level and, below ExpandLevel, those of the levels under it.
+        /// Adds the rows of one tree level and, up to ExpandLevel, those of the levels under it.
         /// Levels below the grouping's count are groups, the next is items, the last instances.
         /// </summary>
         private static void AddRows(List<Dictionary<string, string>> rows, List<VersionElement> elements, List<string> groupingProperties, int level, string parentPath, List<string> columns, int expandLevel)
         {
-            if (level >= expandLevel)
+            if (level > expandLevel)
             {
                 return;
             }

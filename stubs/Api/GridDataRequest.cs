@@ -10,7 +10,7 @@ namespace Assemble.Public.Data.Grid
         public RuleSet RuleSet { get; set; }
         public List<FederatedColumn> AdditionalColumns { get; set; }
         /// <summary>
-        /// The number of tree levels to return.
+        /// The deepest tree level to return: rows of levels 0..ExpandLevel come back.
         /// </summary>
         public int ExpandLevel { get; set; }
     }

@@ -1,5 +1,6 @@
 using Assemble.Desktop.Common;
 using Assemble.Desktop.WpfControl;
+using Assemble.Desktop.WpfControl.Models;
 using ClassEditor.Models;
 using System;
 using System.Collections.Generic;
@@ -16,6 +17,17 @@ namespace ClassEditor.Tests
             var assemble = await TestSite.OpenView();
             var ids = await select(assemble);
             return ids.Select(id => assemble.HoopsViewerIdToRowDict[id.HoopViewerId].RowId).OrderBy(r => r).ToArray();
+        }
+
+        [Fact]
+        public async Task AViewWithoutGroupingShowsItemsWithTheirInstances()
+        {
+            var assemble = await TestSite.OpenView(projectId: 3);
+
+            var items = assemble.GetGrid().Cast<TreeGridNode>().ToList();
+            Assert.Equal(new[] { "Column", "Slab", "Wall" }, items.Select(i => i.Row[0]));
+            Assert.Equal(new[] { "e1", "e2", "e4" }, items[2].Children.Select(r => r.RowId));
+            Assert.Equal(new[] { "e1", "e2", "e3", "e4", "e5" }, assemble.HoopsViewerIdToRowDict.Values.Select(r => r.RowId).OrderBy(r => r));
         }
 
         [Fact]

@@ -43,6 +43,16 @@ namespace ClassEditor.Tests
         }
 
         [Fact]
+        public async Task UnitCostIsWrittenThoughItIsAModelProperty()
+        {
+            var assemble = await TestSite.OpenView();
+
+            await assemble.Calculate(Formula("UnitCost", "=[Width]*15", "Material", "Steel"), CancellationToken.None);
+
+            Assert.Equal("15", (await Values(assemble, "UnitCost"))["e5"]);
+        }
+
+        [Fact]
         public async Task AnEmptySourceValueIsWrittenAsUndefined()
         {
             var assemble = await TestSite.OpenView();

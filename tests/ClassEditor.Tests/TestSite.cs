@@ -17,10 +17,10 @@ namespace ClassEditor.Tests
             return assemble;
         }
 
-        internal static async Task<Models.Assemble> OpenView(Models.Assemble assemble = null)
+        internal static async Task<Models.Assemble> OpenView(Models.Assemble assemble = null, int projectId = 1)
         {
             assemble = await SignIn(assemble);
-            assemble.SetProject((await assemble.GetProjects()).Single(p => p.Id == 1));
+            assemble.SetProject((await assemble.GetProjects()).Single(p => p.Id == projectId));
             await assemble.SetView((await assemble.GetViews()).Single());
             await assemble.LoadView();
             return assemble;
