@@ -22,7 +22,7 @@ namespace ClassEditor.Commands
             {
                 var userControlFilter = item as UserControlFilter;
                 if (userControlFilter.ViewModel.SelectedProperty != null 
-                    && userControlFilter.ViewModel.SelectedValues?.Count != 0)
+                    && userControlFilter.ViewModel.SelectedValues?.Count > 0)
                 {
                     continue;
                 }

@@ -100,7 +100,7 @@ namespace ClassEditor.Models
             };
 
             // Get Grid Data
-            var gridData = await GetClient().Result.Data.GetGridDataAsync(GetView().ProjectId, dataRequest);
+            var gridData = await (await GetClient()).Data.GetGridDataAsync(GetView().ProjectId, dataRequest);
             // Null rows mean the filter matched nothing, which counts as success, not an error.
             if (gridData.Rows == null)
             {
@@ -142,7 +142,7 @@ namespace ClassEditor.Models
             var client = await GetClient();
 
             // At most 10 update requests run at once.
-            var parallelOptions = new ParallelOptions() { MaxDegreeOfParallelism = 10 };
+            var parallelOptions = new ParallelOptions() { MaxDegreeOfParallelism = 10, CancellationToken = cancellationToken };
             Parallel.ForEach(updates, parallelOptions, update =>
             {
                 if (cancellationToken.IsCancellationRequested)
@@ -215,7 +215,7 @@ namespace ClassEditor.Models
                 else
                 {
                     // Whole numbers are kept as they are; other decimals use "F", so 2.5 becomes
-                    // "2.50" under a culture with two default decimals.
+                    // "2.50" under a culture with two default decimals; other text is kept as it is.
                     if (int.TryParse(val, out int intVal))
                     {
                         update.Add(updatePropId, intVal.ToString());
@@ -224,6 +224,10 @@ namespace ClassEditor.Models
                     {
                         var newVal = decimalVal.ToString("F");
                         update.Add(updatePropId, newVal);
+                    }
+                    else
+                    {
+                        update.Add(updatePropId, val);
                     }
                 }
             }

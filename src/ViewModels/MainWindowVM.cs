@@ -563,7 +563,6 @@ namespace ClassEditor.ViewModels
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Grid)));
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(LoadHoopsViewControlParams)));
                 StackPanelCalculatedProperties?.Children.Clear();
-                this.RefreshWindowTitle();
 
                 try
                 {
@@ -576,6 +575,7 @@ namespace ClassEditor.ViewModels
                     MessageBox.Show(ClassEditorException.GetMessage(e), "Error occured", MessageBoxButton.OK, MessageBoxImage.Error);
                     _logger.Error(e);
                 }
+                this.RefreshWindowTitle();
             }
         }
         internal void RefreshWindowTitle()

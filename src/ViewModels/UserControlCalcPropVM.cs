@@ -393,7 +393,7 @@ namespace ClassEditor.ViewModels
                 if (MainWindowVM.Details != null && MainWindowVM.Details.Properties != null)
                 {
                     // The Details property Name is compared with the target's Id.
-                    var property = MainWindowVM.Details.Properties.FirstOrDefault(x => x.Name == UpdateProperty.Id);
+                    var property = MainWindowVM.Details.Properties.FirstOrDefault(x => x.Name == UpdateProperty?.Id);
                     if(property != null)
                     {
                         numeric = property.IsNumeric;

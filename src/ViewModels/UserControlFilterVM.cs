@@ -103,8 +103,8 @@ namespace ClassEditor.ViewModels
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SelectedProperty"));
 
                     // Not awaited. The setter returns before the values arrive, and load failures
-                    // are reported inside LoadPropertyValues.
-                    LoadPropertyValues(_selectedProperty);
+                    // are reported inside LoadPropertyValues. A cleared selection loads nothing.
+                    if (_selectedProperty != null) LoadPropertyValues(_selectedProperty);
                 }
             }
         }
@@ -130,7 +130,8 @@ namespace ClassEditor.ViewModels
                 Mouse.OverrideCursor = Cursors.Wait;
 
                 var values = await _mainWindowVM.AssembleM.GetPropertyValues(property.Id);
-                PropertyValues = new ObservableCollection<string>(values.OrderBy(s => s));                
+                // Values of a property that is no longer selected are dropped.
+                if (property == _selectedProperty) PropertyValues = new ObservableCollection<string>(values.OrderBy(s => s));
             }
             catch (Exception ex)
             {

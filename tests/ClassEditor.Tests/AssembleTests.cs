@@ -81,6 +81,18 @@ namespace ClassEditor.Tests
         }
 
         [Fact]
+        public async Task TheRoleIsAskedAgainInAnotherProject()
+        {
+            var assemble = await TestSite.SignIn();
+            var projects = await assemble.GetProjects();
+            assemble.SetProject(projects.Single(p => p.Id == 1));
+            Assert.True(await assemble.IsUserAuthorizedToPublish());
+
+            assemble.SetProject(projects.Single(p => p.Id == 3));
+            Assert.False(await assemble.IsUserAuthorizedToPublish());
+        }
+
+        [Fact]
         public async Task ProjectsOfAnUnknownUserFailAsDesktopException()
         {
             var assemble = await TestSite.SignIn(user: "nobody@test");

@@ -65,6 +65,16 @@ namespace ClassEditor.Tests
         }
 
         [Fact]
+        public async Task AResultThatIsNoNumberIsWrittenToATextPropertyAsItIs()
+        {
+            var assemble = await TestSite.OpenView();
+
+            await assemble.Calculate(Formula("Note", "=[Width]/0", "Material", "Steel"), CancellationToken.None);
+
+            Assert.Equal("Division by zero.", (await Values(assemble, "Note"))["e5"]);
+        }
+
+        [Fact]
         public async Task AFormulaNamingAnUnknownPropertyIsRejected()
         {
             var assemble = await TestSite.OpenView();

@@ -104,7 +104,7 @@ namespace Assemble.Desktop.WpfControl.Models
             try
             {
                 await _projectsSemaphore.WaitAsync();
-                _projects = await GetClient().Result.Projects.GetAllAsync();
+                _projects = await (await GetClient()).Projects.GetAllAsync();
                 return _projects;
             }
             catch (Exception e)
@@ -126,7 +126,7 @@ namespace Assemble.Desktop.WpfControl.Models
             try
             {
                 await _viewsSemaphore.WaitAsync();
-                _views = await GetClient().Result.Projects.GetAllViewsAsync(_project);
+                _views = await (await GetClient()).Projects.GetAllViewsAsync(_project);
                 return _views;
             }
             finally
@@ -164,7 +164,7 @@ namespace Assemble.Desktop.WpfControl.Models
                 else
                 {
                     // Null is returned when authorization yields no credential or no email;
-                    // callers using GetClient().Result then fail on the null.
+                    // callers then fail on the null.
                     return null;
                 }
             }
@@ -211,6 +211,7 @@ namespace Assemble.Desktop.WpfControl.Models
             _propertyValues = null;
             _grid = null;
             _columns = null;
+            _userRole = null;
 
         }
 
@@ -229,7 +230,7 @@ namespace Assemble.Desktop.WpfControl.Models
                 await _propertiesSemaphore.WaitAsync();
                 // Properties are read only from the active version of the first selected model; a
                 // view with no selected models makes First() throw.
-                _properties = (await GetClient().Result.ModelVersions.GetPropertiesAsync(GetView().SelectedModels.First().ActiveVersionId)).ToList();
+                _properties = (await (await GetClient()).ModelVersions.GetPropertiesAsync(GetView().SelectedModels.First().ActiveVersionId)).ToList();
                 // Only the first property matching the numbered activity pattern is renamed,
                 // mirroring the renaming of grid row keys so columns and rows use the same id.
                 var siteActivityProp = _properties.FirstOrDefault(p => Regex.Match(p.Id, _activityIdRegex).Success);
@@ -252,19 +253,18 @@ namespace Assemble.Desktop.WpfControl.Models
 
             try
             {
-                // Synchronous Wait blocks the calling thread, unlike the other caches which use
-                // WaitAsync.
-                _columnsSemaphore.Wait();
+                await _columnsSemaphore.WaitAsync();
                 // Column order is standard columns, then app-specific columns, then view columns.
-                _columns = new List<FederatedColumn>(_standardGridCoumns);
+                // The list is cached only once it is complete.
+                var columns = new List<FederatedColumn>(_standardGridCoumns);
                 var appCols = GetAppSpecificColumns();
-                if (appCols != null) { _columns.AddRange(appCols); }
+                if (appCols != null) { columns.AddRange(appCols); }
 
                 var propIds = new HashSet<string>((await GetProperties()).Select(p => p.Id));
                 // View columns are kept only when the model exposes a property with that id, and
                 // the Colors column is always excluded.
-                _columns.AddRange(GetView().AdditionalColumns.Where(fvc => fvc.Id != _colors && propIds.Contains(fvc.Id)));
-                return _columns;
+                columns.AddRange(GetView().AdditionalColumns.Where(fvc => fvc.Id != _colors && propIds.Contains(fvc.Id)));
+                return _columns = columns;
             }
             finally
             {
@@ -294,7 +294,7 @@ namespace Assemble.Desktop.WpfControl.Models
                 ExpandLevel = GetView().Grouping == null ? 1 : GetView().Grouping.Properties.Count + 2,
             };
 
-            var gridData = await GetClient().Result.Data.GetGridDataAsync(GetView().ProjectId, request);
+            var gridData = await (await GetClient()).Data.GetGridDataAsync(GetView().ProjectId, request);
             CleanseGridData(gridData);
 
             List<TreeGridNode> currentNodes = new List<TreeGridNode>();
@@ -432,6 +432,7 @@ namespace Assemble.Desktop.WpfControl.Models
             _propertyValues = null;
             _columns = null;
             _grid = null;
+            _userRole = null;
         }
 
         internal async Task SetView(FederatedView view)
@@ -446,7 +447,7 @@ namespace Assemble.Desktop.WpfControl.Models
                 await _viewSemaphore.WaitAsync();
                 // The view is fetched again by id so the stored copy holds the server's full
                 // definition rather than the caller's object.
-                var fv = await GetClient().Result.Views.GetOneAsync(view.Id.ToString());
+                var fv = await (await GetClient()).Views.GetOneAsync(view.Id.ToString());
                 _view = fv;
             }
             finally { _viewSemaphore.Release(); }
@@ -461,13 +462,12 @@ namespace Assemble.Desktop.WpfControl.Models
 
         private async Task<UserRole> GetUserRole()
         {
-            // The role is cached for the life of this object; changing project or login does not
-            // clear it.
+            // The role is cached until the project or login changes.
             if (_userRole != null) { return _userRole; }
             try
             {
                 await _userRoleSemaphore.WaitAsync();
-                _userRole = await GetClient().Result.Projects.GetUserRoleAsync(_project.Id);
+                _userRole = await (await GetClient()).Projects.GetUserRoleAsync(_project.Id);
 
                 if (_userRole == null)
                 {
@@ -491,7 +491,7 @@ namespace Assemble.Desktop.WpfControl.Models
             // rule is sent, and results are matched back to the view by id.
             var rules = GetVisibilityRules(rule);
 
-            var data = await GetClient().Result.Data.GetGridDataAsync(GetView().ProjectId, new GridDataRequest
+            var data = await (await GetClient()).Data.GetGridDataAsync(GetView().ProjectId, new GridDataRequest
             {
                 VersionIds = GetView().SelectedModels.Select(x => x.ActiveVersionId).ToList(),
                 GroupingId = GetView().TakeoffGroupingId,
@@ -567,7 +567,7 @@ namespace Assemble.Desktop.WpfControl.Models
                 SelectedRowLevels = rowLevels,
             };
 
-            return await GetClient().Result.Data.GetGridRowProperties(GetView().ProjectId, detailsReqest);
+            return await (await GetClient()).Data.GetGridRowProperties(GetView().ProjectId, detailsReqest);
         }
 
         internal async Task<bool> IsUserAuthorizedToPublish()
@@ -588,12 +588,14 @@ namespace Assemble.Desktop.WpfControl.Models
             {
                 _propertyValues = new Dictionary<string, List<string>>();
             }
+            // SetView or SetProject may clear the field while the grid data is awaited.
+            var propertyValues = _propertyValues;
 
-            lock (_propertyValues)
+            lock (propertyValues)
             {
                 // The lock covers only the lookup; concurrent misses for the same id each query
                 // the server, and the last result stored wins.
-                if (_propertyValues.TryGetValue(id, out var values))
+                if (propertyValues.TryGetValue(id, out var values))
                 {
                     return values;
                 }
@@ -617,7 +619,7 @@ namespace Assemble.Desktop.WpfControl.Models
                 ExpandLevel = GetView().Grouping == null ? 1 : GetView().Grouping.Properties.Count + 2
             };
 
-            var grid = await GetClient().Result.Data.GetGridDataAsync(GetView().ProjectId, request);
+            var grid = await (await GetClient()).Data.GetGridDataAsync(GetView().ProjectId, request);
             CleanseGridData(grid);
 
             var valueSet = new HashSet<string>();
@@ -625,9 +627,9 @@ namespace Assemble.Desktop.WpfControl.Models
             // collapse in the set, and the resulting list has no defined order.
             grid.Rows.ForEach(r => valueSet.Add(r[id]));
 
-            lock (_propertyValues)
+            lock (propertyValues)
             {
-                return _propertyValues[id] = new List<string>(valueSet);
+                return propertyValues[id] = new List<string>(valueSet);
             }
         }
 
@@ -639,12 +641,13 @@ namespace Assemble.Desktop.WpfControl.Models
         #region IDisposable Support
 
         /// <summary>
-        /// Only the semaphores are released here; the client is not disposed by this method.
+        /// Releases the signed-in client and the semaphores.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
+                _client?.Dispose();
                 _clientSemaphore.Dispose();
                 _columnsSemaphore.Dispose();
                 _projectsSemaphore.Dispose();
