@@ -9,18 +9,18 @@ namespace ClassEditor.Commands
         /// <summary>
         /// Sign-in details are read by LoginToAssemble from the view model.
         /// </summary>
-        private OpenAssembleVM _openAssembleWM;
+        private OpenAssembleVM _openAssembleVM;
         public ConnectAssembleCommand(OpenAssembleVM vm)
         {
-            _openAssembleWM = vm;
+            _openAssembleVM = vm;
         }
         public override bool CanExecute(object parameter)
         {
-            return _openAssembleWM.CanConnect();
+            return _openAssembleVM.CanConnect();
         }
         public override void Execute(object parameter)
         {
-            _openAssembleWM.LoginToAssemble();
+            _openAssembleVM.LoginToAssemble();
         }
     }
 }

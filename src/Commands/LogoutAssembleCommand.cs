@@ -6,10 +6,10 @@ namespace ClassEditor.Commands
 {
     class LogoutAssembleCommand : BaseCommand
     {
-        private OpenAssembleVM _openAssembleWM;
+        private OpenAssembleVM _openAssembleVM;
         public LogoutAssembleCommand(OpenAssembleVM vm)
         {
-            _openAssembleWM = vm;
+            _openAssembleVM = vm;
         }
         public override bool CanExecute(object parameter)
         {
@@ -17,8 +17,8 @@ namespace ClassEditor.Commands
         }
         public override void Execute(object parameter)
         {
-            _openAssembleWM.LogoutFromAssemble();
-            _openAssembleWM.EmailAddress = string.Empty;
+            _openAssembleVM.LogoutFromAssemble();
+            _openAssembleVM.EmailAddress = string.Empty;
         }
     }
 }

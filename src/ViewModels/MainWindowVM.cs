@@ -534,7 +534,7 @@ namespace ClassEditor.ViewModels
         }
         private List<Models.CalculatedProperty> GetCalculatedProperties(StackPanel sp)
         {
-            List<Models.CalculatedProperty> cps_ = new List<Models.CalculatedProperty>();
+            List<Models.CalculatedProperty> cps = new List<Models.CalculatedProperty>();
             // Each child must be a UserControlCalcProp whose Content is a Grid with a
             // UserControlCalcPropVM DataContext; anything else ends in a NullReferenceException.
             foreach (object obj in sp.Children)
@@ -542,9 +542,9 @@ namespace ClassEditor.ViewModels
                 UserControlCalcProp ucc = obj as UserControlCalcProp;
                 Grid gridUcc = ucc.Content as Grid;
                 UserControlCalcPropVM dataContext = gridUcc.DataContext as UserControlCalcPropVM;
-                cps_.Add(dataContext.GetCalculatedProperty(ucc.stackPanelFilters));
+                cps.Add(dataContext.GetCalculatedProperty(ucc.stackPanelFilters));
             }
-            return cps_;
+            return cps;
         }
         internal void OpenClassEditorFile()
         {
@@ -675,17 +675,17 @@ namespace ClassEditor.ViewModels
         }
         internal async Task Calculate(StackPanel sp)
         {
-            bool atLeastOneErrója = false;
+            bool atLeastOneError = false;
             // Every control is validated before any result is used; |= does not short-circuit, so
             // each control shows its own errors, not just the first failing one.
             foreach (var item in sp.Children)
             {
                 UserControlCalcProp ucc = item as UserControlCalcProp;
                 ucc.ViewModel.ValidateUCAndDescendants();
-                atLeastOneErrója |= ucc.ViewModel.UCOrDescedantsHaveErrors();
+                atLeastOneError |= ucc.ViewModel.UCOrDescedantsHaveErrors();
             }
             // Nothing is calculated if any control has errors.
-            if (atLeastOneErrója)
+            if (atLeastOneError)
             {
                 MessageBox.Show("One or more of the calcuated properties contain validation errors. Please fix to continue.",
                   "Error occured", MessageBoxButton.OK, MessageBoxImage.Error);

@@ -385,7 +385,7 @@ namespace Assemble.Desktop.WpfControl.Models
 
         internal static Dictionary<string, string> CleanseRowData(Dictionary<string, string> row)
         {
-            var i = new Dictionary<string, string>();
+            var cleanRow = new Dictionary<string, string>();
             foreach (var kp in row)
             {
                 // Every key must match the property-name pattern; any other key aborts the whole
@@ -409,9 +409,9 @@ namespace Assemble.Desktop.WpfControl.Models
                 var v = kp.Value;
                 // Indexer assignment, not Add, so two raw keys that reduce to the same name leave
                 // the later value without throwing.
-                i[k] = v;
+                cleanRow[k] = v;
             }
-            return i;
+            return cleanRow;
         }
 
         internal void SetProject(Project proj)
