@@ -162,9 +162,7 @@ namespace ClassEditor.Models
                         GroupingId = GetView().Grouping?.Id,
                     };
 
-                    var dataService = client.Data;
-                    int id = GetProject().Id;
-                    return dataService.Update(id, detailsUpdateRequest);
+                    return client.Data.Update(GetProject().Id, detailsUpdateRequest);
                 }).Result;
                 // Success is recognised only by this exact message; any other text counts as a
                 // failure and is logged.
@@ -222,8 +220,7 @@ namespace ClassEditor.Models
                     }
                     else if (decimal.TryParse(val, out decimal decimalVal))
                     {
-                        var newVal = decimalVal.ToString("F");
-                        update.Add(updatePropId, newVal);
+                        update.Add(updatePropId, decimalVal.ToString("F"));
                     }
                     else
                     {

@@ -391,7 +391,7 @@ namespace ClassEditor.ViewModels
                 // Only rows whose exact type is PropertyRow are published; derived row types are
                 // left out.
                 IEnumerable<PropertyRow> instancePropertiesSelectedItems = _instancePropertiesSelectedItems.ToList()
-                    .Cast<PropertyRow>().Where(o => o.GetType() == typeof(PropertyRow)).Select(o => o);
+                    .Where(o => o.GetType() == typeof(PropertyRow));
                 InstanceSelectedPropertiesChangeEvent ev = new InstanceSelectedPropertiesChangeEvent(instancePropertiesSelectedItems);
                 this.EventAggreator.GetEvent<PubSubEvent<InstanceSelectedPropertiesChangeEvent>>().Publish(ev);
             }
@@ -606,7 +606,7 @@ namespace ClassEditor.ViewModels
             ucc.ViewModel.ProjectPropertiesChanged(new ProjectPropertiesChangeEvent(ProjectProperties));
             ucc.ViewModel.InstancePropertiesChanged(new InstancePropertiesChangeEvent(InstanceProperties));
             IEnumerable<PropertyRow> instancePropertiesSelectedItems = _instancePropertiesSelectedItems.ToList()
-                .Cast<PropertyRow>().Where(o => o.GetType() == typeof(PropertyRow)).Select(o => o);
+                .Where(o => o.GetType() == typeof(PropertyRow));
             ucc.ViewModel.InstanceSelectedPropertiesChanged(new InstanceSelectedPropertiesChangeEvent(instancePropertiesSelectedItems));
             StackPanelCalculatedProperties.Children.Add(ucc);
         }
@@ -645,7 +645,7 @@ namespace ClassEditor.ViewModels
             try
             {
                 IsBusy = true;
-                IEnumerable<PropertyRow> selProps = InstancePropertiesSelectedItems.Where(r => r.GetType() == typeof(PropertyRow)).Cast<PropertyRow>();
+                IEnumerable<PropertyRow> selProps = InstancePropertiesSelectedItems.Where(r => r.GetType() == typeof(PropertyRow));
                 HashSet<AssembleId> selIds = await this._assemble.SelectByProperties(selProps);
                 HashSet<string> cntrSet = new HashSet<string>(this.ViewerSelectedIds.Intersect(
                     new HashSet<string>(selIds.Select(o => o.HoopViewerId))));

@@ -358,17 +358,15 @@ namespace Assemble.Desktop.WpfControl.Models
 
         protected virtual async Task<TreeGridRow> CreateTreeGridRow(List<TreeGridNode> currentNodes, Dictionary<string, string> r, int treeLevel)
         {
-            Dictionary<string, string> row = r;
             List<FederatedColumn> columns = await GetColumns();
-            return new TreeGridRow(row, columns, currentNodes[treeLevel - 1], GetView());
+            return new TreeGridRow(r, columns, currentNodes[treeLevel - 1], GetView());
 
         }
 
         protected virtual async Task<TreeGridNode> CreateTreeGridNode(Dictionary<string, string> row, TreeGridNode parent)
         {
-            Dictionary<string, string> rowDictionary = row;
             List<FederatedColumn> columns = await GetColumns();
-            return new TreeGridNode(rowDictionary, columns, parent);
+            return new TreeGridNode(row, columns, parent);
 
         }
 
